@@ -1,0 +1,97 @@
+using System.Text.Json.Serialization;
+using ObleNia.Models;
+using ObleNia.Services;
+
+namespace ObleNia.Serialization;
+
+/// <summary>
+/// JSON Source Generation context for Calrezo API models.
+/// Enables AOT compilation and trimming for better performance and smaller binaries.
+/// </summary>
+[JsonSourceGenerationOptions(
+    DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
+    PropertyNamingPolicy = JsonKnownNamingPolicy.SnakeCaseLower,
+    NumberHandling = JsonNumberHandling.AllowReadingFromString | JsonNumberHandling.AllowNamedFloatingPointLiterals,
+    GenerationMode = JsonSourceGenerationMode.Metadata | JsonSourceGenerationMode.Serialization
+)]
+// Order models
+[JsonSerializable(typeof(OrderRequest))]
+[JsonSerializable(typeof(OrderResponse))]
+[JsonSerializable(typeof(OrderListRequest))]
+[JsonSerializable(typeof(OrderListResponse))]
+[JsonSerializable(typeof(OrderCreateResponse))]
+[JsonSerializable(typeof(OrderUpdateResponse))]
+[JsonSerializable(typeof(OrderProduct))]
+[JsonSerializable(typeof(OrderStatusUpdate))]
+
+// Brand models
+[JsonSerializable(typeof(BrandRequest))]
+[JsonSerializable(typeof(BrandResponse))]
+[JsonSerializable(typeof(BrandListResponse))]
+
+// Category models
+[JsonSerializable(typeof(CategoryRequest))]
+[JsonSerializable(typeof(CategoryResponse))]
+[JsonSerializable(typeof(CategoryListResponse))]
+
+// Generic CRUD models
+[JsonSerializable(typeof(GenericRequest))]
+[JsonSerializable(typeof(GenericResponse))]
+[JsonSerializable(typeof(GenericListResponse))]
+
+// Integration models
+[JsonSerializable(typeof(IntegrationListResponse))]
+[JsonSerializable(typeof(IntegrationSummary))]
+[JsonSerializable(typeof(IntegrationConfigResponse))]
+[JsonSerializable(typeof(IntegrationExecuteResponse))]
+[JsonSerializable(typeof(IntegrationExecuteRequest))]
+[JsonSerializable(typeof(BatchExecuteRequest))]
+[JsonSerializable(typeof(BatchExecuteResult))]
+[JsonSerializable(typeof(BatchExecuteResponse))]
+[JsonSerializable(typeof(QueueJobStatusResponse))]
+[JsonSerializable(typeof(QueueMetricsResponse))]
+[JsonSerializable(typeof(PingResponse))]
+
+// Product models
+[JsonSerializable(typeof(ProductRequest))]
+[JsonSerializable(typeof(ProductResponse))]
+[JsonSerializable(typeof(ProductListRequest))]
+[JsonSerializable(typeof(ProductListResponse))]
+[JsonSerializable(typeof(ProductCreateResponse))]
+[JsonSerializable(typeof(ProductUpdateResponse))]
+
+// Branch models
+[JsonSerializable(typeof(BranchRequest))]
+[JsonSerializable(typeof(BranchResponse))]
+[JsonSerializable(typeof(BranchListRequest))]
+[JsonSerializable(typeof(BranchListResponse))]
+[JsonSerializable(typeof(BranchCreateResponse))]
+[JsonSerializable(typeof(BranchUpdateResponse))]
+
+// SKU models
+[JsonSerializable(typeof(SkuRequest))]
+[JsonSerializable(typeof(SkuResponse))]
+[JsonSerializable(typeof(SkuListRequest))]
+[JsonSerializable(typeof(SkuListResponse))]
+[JsonSerializable(typeof(SkuStockUpdateRequest))]
+[JsonSerializable(typeof(SkuCreateResponse))]
+[JsonSerializable(typeof(SkuUpdateResponse))]
+
+// Health
+[JsonSerializable(typeof(HealthResponse))]
+[JsonSerializable(typeof(SystemHealthResponse))]
+[JsonSerializable(typeof(SystemHealthDetails))]
+
+// Common models
+[JsonSerializable(typeof(ErrorResponse))]
+[JsonSerializable(typeof(ValidationErrorDetail))]
+[JsonSerializable(typeof(Location))]
+[JsonSerializable(typeof(PaginationMeta))]
+[JsonSerializable(typeof(DaySchedule))]
+[JsonSerializable(typeof(WorkingHours))]
+[JsonSerializable(typeof(BranchStatus))]
+
+// Collections
+[JsonSerializable(typeof(List<string>))]
+[JsonSerializable(typeof(Dictionary<string, object>))]
+internal partial class CalrezoJsonContext : JsonSerializerContext;

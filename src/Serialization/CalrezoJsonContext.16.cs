@@ -1,0 +1,87 @@
+namespace ObleNia.Serialization;
+
+using System.Text.Json.Serialization;
+using ObleNia.Models;
+using ObleNia.Services;
+
+/// <summary>
+/// JSON serialization context using source generators for optimal performance.
+/// </summary>
+[JsonSourceGenerationOptions(
+    PropertyNamingPolicy = JsonKnownNamingPolicy.SnakeCaseLower,
+    DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
+    NumberHandling = JsonNumberHandling.AllowReadingFromString | JsonNumberHandling.AllowNamedFloatingPointLiterals,
+    GenerationMode = JsonSourceGenerationMode.Metadata | JsonSourceGenerationMode.Serialization)]
+// Order models
+[JsonSerializable(typeof(OrderRequest))]
+[JsonSerializable(typeof(OrderResponse))]
+[JsonSerializable(typeof(OrderListRequest))]
+[JsonSerializable(typeof(OrderListResponse))]
+[JsonSerializable(typeof(OrderCreateResponse))]
+[JsonSerializable(typeof(OrderUpdateResponse))]
+[JsonSerializable(typeof(OrderProduct))]
+[JsonSerializable(typeof(OrderStatusUpdate))]
+// Brand models
+[JsonSerializable(typeof(BrandRequest))]
+[JsonSerializable(typeof(BrandResponse))]
+[JsonSerializable(typeof(BrandListResponse))]
+// Category models
+[JsonSerializable(typeof(CategoryRequest))]
+[JsonSerializable(typeof(CategoryResponse))]
+[JsonSerializable(typeof(CategoryListResponse))]
+// Generic models
+[JsonSerializable(typeof(GenericRequest))]
+[JsonSerializable(typeof(GenericResponse))]
+[JsonSerializable(typeof(GenericListResponse))]
+// Integration models
+[JsonSerializable(typeof(IntegrationListResponse))]
+[JsonSerializable(typeof(IntegrationSummary))]
+[JsonSerializable(typeof(IntegrationConfigResponse))]
+[JsonSerializable(typeof(IntegrationExecuteResponse))]
+[JsonSerializable(typeof(IntegrationExecuteRequest))]
+[JsonSerializable(typeof(BatchExecuteRequest))]
+[JsonSerializable(typeof(BatchExecuteResult))]
+[JsonSerializable(typeof(BatchExecuteResponse))]
+// Queue models
+[JsonSerializable(typeof(QueueJobStatusResponse))]
+[JsonSerializable(typeof(QueueMetricsResponse))]
+// Ping models
+[JsonSerializable(typeof(PingResponse))]
+// Product models
+[JsonSerializable(typeof(ProductRequest))]
+[JsonSerializable(typeof(ProductResponse))]
+[JsonSerializable(typeof(ProductListRequest))]
+[JsonSerializable(typeof(ProductListResponse))]
+[JsonSerializable(typeof(ProductCreateResponse))]
+[JsonSerializable(typeof(ProductUpdateResponse))]
+// Branch models
+[JsonSerializable(typeof(BranchRequest))]
+[JsonSerializable(typeof(BranchResponse))]
+[JsonSerializable(typeof(BranchListRequest))]
+[JsonSerializable(typeof(BranchListResponse))]
+[JsonSerializable(typeof(BranchCreateResponse))]
+[JsonSerializable(typeof(BranchUpdateResponse))]
+// SKU models
+[JsonSerializable(typeof(SkuRequest))]
+[JsonSerializable(typeof(SkuResponse))]
+[JsonSerializable(typeof(SkuListRequest))]
+[JsonSerializable(typeof(SkuListResponse))]
+[JsonSerializable(typeof(SkuStockUpdateRequest))]
+[JsonSerializable(typeof(SkuCreateResponse))]
+[JsonSerializable(typeof(SkuUpdateResponse))]
+// Health models
+[JsonSerializable(typeof(HealthResponse))]
+[JsonSerializable(typeof(SystemHealthResponse))]
+[JsonSerializable(typeof(SystemHealthDetails))]
+// Common models
+[JsonSerializable(typeof(ErrorResponse))]
+[JsonSerializable(typeof(ValidationErrorDetail))]
+[JsonSerializable(typeof(Location))]
+[JsonSerializable(typeof(PaginationMeta))]
+[JsonSerializable(typeof(DaySchedule))]
+[JsonSerializable(typeof(WorkingHours))]
+[JsonSerializable(typeof(BranchStatus))]
+// Collections of common types
+[JsonSerializable(typeof(List<string>))]
+[JsonSerializable(typeof(Dictionary<string, object>))]
+internal partial class CalrezoJsonContext : JsonSerializerContext;

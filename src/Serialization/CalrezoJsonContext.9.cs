@@ -1,0 +1,81 @@
+using System.Text.Json;
+using System.Text.Json.Serialization;
+using ObleNia.Models;
+using ObleNia.Services;
+
+namespace ObleNia.Serialization;
+
+// Source-generated serializer context: only the types listed here get metadata, so passing an
+// unlisted type through this context fails at run time rather than falling back to reflection. Add
+// new request or response models here. Nested types reached through properties are generated
+// anyway; listing them matters only when they are serialized on their own. Null properties are
+// left out when writing, so a field set to null is absent from the JSON rather than sent as null.
+// Names are written as lower snake case, so OrderId becomes "order_id". Numbers are accepted as
+// JSON strings such as "12" when reading, and NaN or Infinity literals are allowed for
+// floating-point fields. Dictionary<string, object> values are read as JsonElement, not as typed
+// values.
+[JsonSourceGenerationOptions(
+    DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
+    PropertyNamingPolicy = JsonKnownNamingPolicy.SnakeCaseLower,
+    NumberHandling = JsonNumberHandling.AllowReadingFromString | JsonNumberHandling.AllowNamedFloatingPointLiterals,
+    GenerationMode = JsonSourceGenerationMode.Metadata | JsonSourceGenerationMode.Serialization)]
+[JsonSerializable(typeof(OrderRequest))]
+[JsonSerializable(typeof(OrderResponse))]
+[JsonSerializable(typeof(OrderListRequest))]
+[JsonSerializable(typeof(OrderListResponse))]
+[JsonSerializable(typeof(OrderCreateResponse))]
+[JsonSerializable(typeof(OrderUpdateResponse))]
+[JsonSerializable(typeof(OrderProduct))]
+[JsonSerializable(typeof(OrderStatusUpdate))]
+[JsonSerializable(typeof(BrandRequest))]
+[JsonSerializable(typeof(BrandResponse))]
+[JsonSerializable(typeof(BrandListResponse))]
+[JsonSerializable(typeof(CategoryRequest))]
+[JsonSerializable(typeof(CategoryResponse))]
+[JsonSerializable(typeof(CategoryListResponse))]
+[JsonSerializable(typeof(GenericRequest))]
+[JsonSerializable(typeof(GenericResponse))]
+[JsonSerializable(typeof(GenericListResponse))]
+[JsonSerializable(typeof(IntegrationListResponse))]
+[JsonSerializable(typeof(IntegrationSummary))]
+[JsonSerializable(typeof(IntegrationConfigResponse))]
+[JsonSerializable(typeof(IntegrationExecuteResponse))]
+[JsonSerializable(typeof(IntegrationExecuteRequest))]
+[JsonSerializable(typeof(BatchExecuteRequest))]
+[JsonSerializable(typeof(BatchExecuteResult))]
+[JsonSerializable(typeof(BatchExecuteResponse))]
+[JsonSerializable(typeof(QueueJobStatusResponse))]
+[JsonSerializable(typeof(QueueMetricsResponse))]
+[JsonSerializable(typeof(PingResponse))]
+[JsonSerializable(typeof(ProductRequest))]
+[JsonSerializable(typeof(ProductResponse))]
+[JsonSerializable(typeof(ProductListRequest))]
+[JsonSerializable(typeof(ProductListResponse))]
+[JsonSerializable(typeof(ProductCreateResponse))]
+[JsonSerializable(typeof(ProductUpdateResponse))]
+[JsonSerializable(typeof(BranchRequest))]
+[JsonSerializable(typeof(BranchResponse))]
+[JsonSerializable(typeof(BranchListRequest))]
+[JsonSerializable(typeof(BranchListResponse))]
+[JsonSerializable(typeof(BranchCreateResponse))]
+[JsonSerializable(typeof(BranchUpdateResponse))]
+[JsonSerializable(typeof(SkuRequest))]
+[JsonSerializable(typeof(SkuResponse))]
+[JsonSerializable(typeof(SkuListRequest))]
+[JsonSerializable(typeof(SkuListResponse))]
+[JsonSerializable(typeof(SkuStockUpdateRequest))]
+[JsonSerializable(typeof(SkuCreateResponse))]
+[JsonSerializable(typeof(SkuUpdateResponse))]
+[JsonSerializable(typeof(HealthResponse))]
+[JsonSerializable(typeof(SystemHealthResponse))]
+[JsonSerializable(typeof(SystemHealthDetails))]
+[JsonSerializable(typeof(ErrorResponse))]
+[JsonSerializable(typeof(ValidationErrorDetail))]
+[JsonSerializable(typeof(Location))]
+[JsonSerializable(typeof(PaginationMeta))]
+[JsonSerializable(typeof(DaySchedule))]
+[JsonSerializable(typeof(WorkingHours))]
+[JsonSerializable(typeof(BranchStatus))]
+[JsonSerializable(typeof(List<string>))]
+[JsonSerializable(typeof(Dictionary<string, object>))]
+internal partial class CalrezoJsonContext : JsonSerializerContext;
