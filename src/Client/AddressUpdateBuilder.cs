@@ -1,4 +1,3 @@
-using ObleNia.Clients;
 using ObleNia.Exceptions;
 using ObleNia.Logging;
 using ObleNia.Models;

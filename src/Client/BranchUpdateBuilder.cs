@@ -257,7 +257,7 @@ public sealed class BranchUpdateBuilder : BuilderBase<BranchUpdateBuilder, Branc
         ValidateImageFile(heroImage, "hero image");
         _heroImageFile = heroImage;
         _useMultipart = true;
-        _modifiedFields.Add(nameof(BranchRequest.HeroImage));
+        _modifiedFields.Add(nameof(BranchMultipartRequest.HeroImage));
 
         if (_autoDisposeFiles) _disposables.Add(heroImage);
         return this;
@@ -272,7 +272,7 @@ public sealed class BranchUpdateBuilder : BuilderBase<BranchUpdateBuilder, Branc
         ValidateImageFile(bannerImage, "banner image");
         _bannerImageFile = bannerImage;
         _useMultipart = true;
-        _modifiedFields.Add(nameof(BranchRequest.BannerImage));
+        _modifiedFields.Add(nameof(BranchMultipartRequest.BannerImage));
 
         if (_autoDisposeFiles) _disposables.Add(bannerImage);
         return this;
@@ -299,7 +299,7 @@ public sealed class BranchUpdateBuilder : BuilderBase<BranchUpdateBuilder, Branc
 
         _useMultipart = true;
         _replaceAllPhotos = true;
-        _modifiedFields.Add(nameof(BranchRequest.Photos));
+        _modifiedFields.Add(nameof(BranchMultipartRequest.Photos));
         return this;
     }
 

@@ -1,9 +1,7 @@
 using System.Collections.Concurrent;
-using ObleNia.Clients;
 using ObleNia.Configuration;
 using ObleNia.Exceptions;
 using ObleNia.Logging;
-using ObleNia.Models.Batch;
 using ObleNia.Services;
 
 namespace ObleNia.Client;

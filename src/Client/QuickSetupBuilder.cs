@@ -108,8 +108,7 @@ public sealed class QuickSetupBuilder
         // stops every step, including parallel creation tasks.
         using var linkedCts = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken, timeoutCts.Token);
 
-        var result = new QuickSetupResult();
-        result.StartedAt = DateTimeOffset.UtcNow;
+        var result = new QuickSetupResult { StartedAt = DateTimeOffset.UtcNow };
 
         try
         {

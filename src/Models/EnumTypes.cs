@@ -36,6 +36,14 @@ public enum OrderStatus
 
     [JsonPropertyName("cancelled")]
     Cancelled,
+
+    Open,
+    Shipped,
+    Delivered,
+    Cancled,
+    Prepared,
+    Closed,
+    OnHold,
 }
 [JsonConverter(typeof(JsonStringEnumConverter))]
 public enum FulfillmentStatus

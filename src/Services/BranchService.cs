@@ -381,7 +381,7 @@ internal sealed class BranchService : IBranchService
             }
 
             currentPage++;
-        } while (response.Pagination.HasNextPage);
+        } while (response.Pagination?.HasNext == true);
     }
 
     /// <inheritdoc />
