@@ -13,10 +13,10 @@ internal sealed class ServiceProvider : IServiceProvider, IDisposable
     /// </summary>
     private readonly Dictionary<Type, ServiceDescriptor[]> _services;
     /// <summary>
-    /// Keyed by service type, so one singleton is cached per service type whichever descriptor
-    /// produced it.
+    /// Keyed by service type and registration position, so each singleton registration has its
+    /// own cached instance.
     /// </summary>
-    private readonly Dictionary<Type, object> _singletonInstances;
+    private readonly Dictionary<(Type, int), object> _singletonInstances;
     private readonly ReaderWriterLockSlim _lock;
     private readonly ServiceProviderOptions _options;
     private bool _disposed;
@@ -29,7 +29,7 @@ internal sealed class ServiceProvider : IServiceProvider, IDisposable
     public ServiceProvider(IEnumerable<ServiceDescriptor> serviceDescriptors, ServiceProviderOptions options)
     {
         _options = options;
-        _singletonInstances = new Dictionary<Type, object>();
+        _singletonInstances = new Dictionary<(Type, int), object>();
         // Recursion is allowed because a singleton built under the write lock may resolve another
         // singleton as a constructor dependency.
         _lock = new ReaderWriterLockSlim(LockRecursionPolicy.SupportsRecursion);
@@ -79,6 +79,22 @@ internal sealed class ServiceProvider : IServiceProvider, IDisposable
             return this;
         }
 
+        // IEnumerable<T> with no registration of its own gathers every registration of T, in
+        // registration order.
+        if (serviceType.IsGenericType && serviceType.GetGenericTypeDefinition() == typeof(IEnumerable<>)
+            && !_services.ContainsKey(serviceType))
+        {
+            var itemType = serviceType.GenericTypeArguments[0];
+            var registrations = _services.GetValueOrDefault(itemType) ?? [];
+            var items = Array.CreateInstance(itemType, registrations.Length);
+            for (var i = 0; i < registrations.Length; i++)
+            {
+                items.SetValue(Resolve(registrations[i], i), i);
+            }
+
+            return items;
+        }
+
         if (!_services.TryGetValue(serviceType, out var descriptors) || descriptors.Length == 0)
         {
             return null;
@@ -86,13 +102,16 @@ internal sealed class ServiceProvider : IServiceProvider, IDisposable
 
         // Later registrations override earlier ones; with three registrations for one type, only
         // the third is ever resolved here.
-        var descriptor = descriptors[descriptors.Length - 1]; // Get the most recently registered
+        return Resolve(descriptors[descriptors.Length - 1], descriptors.Length - 1); // Get the most recently registered
+    }
 
+    private object Resolve(ServiceDescriptor descriptor, int index)
+    {
         // Scoped registrations are accepted by the collection but always throw at this point,
         // since this provider has no scopes.
         return descriptor.Lifetime switch
         {
-            ServiceLifetime.Singleton => GetSingleton(descriptor),
+            ServiceLifetime.Singleton => GetSingleton(descriptor, index),
             ServiceLifetime.Transient => CreateInstance(descriptor),
             ServiceLifetime.Scoped => throw new NotSupportedException("Scoped services require a scope"),
             _ => throw new InvalidOperationException($"Unknown service lifetime: {descriptor.Lifetime}")
@@ -119,8 +138,6 @@ internal sealed class ServiceProvider : IServiceProvider, IDisposable
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public IEnumerable<T> GetServices<T>() where T : class
     {
-        // Only finds a service registered under IEnumerable<T> itself; several registrations of T
-        // are not gathered into a sequence.
         var service = GetService<IEnumerable<T>>();
         return service ?? Array.Empty<T>();
     }
@@ -129,13 +146,13 @@ internal sealed class ServiceProvider : IServiceProvider, IDisposable
     /// Double-checked creation: a cheap read-locked lookup first, then a write-locked check and
     /// create, so two threads racing on one type build a single instance.
     /// </summary>
-    private object GetSingleton(ServiceDescriptor descriptor)
+    private object GetSingleton(ServiceDescriptor descriptor, int index)
     {
         // First read: optimistic path
         _lock.EnterReadLock();
         try
         {
-            if (_singletonInstances.TryGetValue(descriptor.ServiceType, out var instance))
+            if (_singletonInstances.TryGetValue((descriptor.ServiceType, index), out var instance))
             {
                 return instance;
             }
@@ -151,7 +168,7 @@ internal sealed class ServiceProvider : IServiceProvider, IDisposable
         {
             // Another thread may have created the instance between leaving the read lock and
             // taking the write lock.
-            if (_singletonInstances.TryGetValue(descriptor.ServiceType, out var existingInstance))
+            if (_singletonInstances.TryGetValue((descriptor.ServiceType, index), out var existingInstance))
             {
                 return existingInstance;
             }
@@ -159,7 +176,7 @@ internal sealed class ServiceProvider : IServiceProvider, IDisposable
             // The factory or constructor runs under the write lock, so a slow constructor blocks
             // every singleton lookup until it returns.
             var newInstance = CreateInstance(descriptor);
-            _singletonInstances[descriptor.ServiceType] = newInstance;
+            _singletonInstances[(descriptor.ServiceType, index)] = newInstance;
             return newInstance;
         }
         finally
