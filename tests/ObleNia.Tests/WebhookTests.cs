@@ -170,4 +170,15 @@ public class WebhookTests
         Assert.Equal(0, (await api.GetWebhookSubscriptionsDeliveriesAsync(second)).GetProperty("count").GetInt32());
         await Assert.ThrowsAsync<CalrezoNotFoundException>(() => api.PostWebhookSubscriptionsTestAsync("nosuchsubscrip"));
     }
+
+    [Fact]
+    public async Task An_id_holding_a_slash_stays_one_path_segment()
+    {
+        var server = await StandInServer.StartAsync();
+        await using var client = await server.ClientAsync();
+        var api = client.GetUnderlyingClient().PublicApi;
+        var id = await SubscribeAsync(api, "https://hooks.shop.test/a", "order.created");
+
+        await Assert.ThrowsAsync<CalrezoNotFoundException>(() => api.GetV1WebhookSubscriptions2Async(id + "/deliveries"));
+    }
 }
