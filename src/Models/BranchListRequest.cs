@@ -27,6 +27,8 @@ public sealed record BranchListRequest : IValidatableObject
     [MaxLength(100)]
     public string? Search { get; set; }
 
+    public string? Type { get; set; }
+
     [Range(-90, 90)]
     public double? NearLat { get; set; }
 

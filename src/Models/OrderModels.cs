@@ -21,6 +21,7 @@ public record OrderListRequest
     public string? From { get; init; }
     public string? To { get; init; }
     public string? Search { get; init; }
+    public string? ExternalOrderId { get; init; }
     /// <summary>
     /// The leading minus asks for descending order, so by default the newest orders come first.
     /// </summary>

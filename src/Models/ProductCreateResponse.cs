@@ -3,7 +3,7 @@ namespace ObleNia.Models;
 /// <summary>
 /// Response from product creation
 /// </summary>
-internal sealed class ProductCreateResponse
+public sealed class ProductCreateResponse
 {
     /// <summary>
     /// Created product data
@@ -29,7 +29,7 @@ internal sealed class ProductCreateResponse
 /// <summary>
 /// Data object from product creation response
 /// </summary>
-internal sealed class ProductCreateData
+public sealed class ProductCreateData
 {
     /// <summary>
     /// Unique identifier of the created product

@@ -27,6 +27,9 @@ public record ProductListRequest
     /// <summary>Optional free-text search across product names, SKUs, and barcodes.</summary>
     public string? Search { get; init; }
 
+    /// <summary>Optional filter by product status.</summary>
+    public string? Status { get; init; }
+
     /// <summary>Optional filter for fast-moving products.</summary>
     public bool? IsFastMoving { get; init; }
 

@@ -7,7 +7,7 @@ namespace ObleNia.Models;
 /// <summary>
 /// Response envelope returned when a SKU is created; only its data block is handed on to callers.
 /// </summary>
-internal sealed class SkuCreateResponse
+public sealed class SkuCreateResponse
 {
     public string Message { get; init; } = "";
 
@@ -30,7 +30,7 @@ internal sealed class SkuCreateResponse
 /// <summary>
 /// Raw data block of a create response, mapped to the public SkuResponse through ToSkuResponse.
 /// </summary>
-internal sealed class SkuCreateData
+public sealed class SkuCreateData
 {
     [JsonPropertyName("organization_id")]
     public string OrganizationId { get; init; } = "";

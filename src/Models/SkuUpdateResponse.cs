@@ -7,7 +7,7 @@ namespace ObleNia.Models;
 /// Envelope for an update call; Message, Data and Timestamp are required, so deserialization fails
 /// when any is absent.
 /// </summary>
-internal sealed class SkuUpdateResponse
+public sealed class SkuUpdateResponse
 {
     public required string Message { get; init; }
 
@@ -18,7 +18,7 @@ internal sealed class SkuUpdateResponse
     public required string Timestamp { get; init; }
 }
 
-internal sealed class SkuUpdateData
+public sealed class SkuUpdateData
 {
     public required string IvId { get; init; }
 

@@ -34,4 +34,14 @@ public record SkuListRequest
     /// Filter by low stock products
     /// </summary>
     public bool? LowStock { get; init; }
+
+    /// <summary>
+    /// Free-text search
+    /// </summary>
+    public string? Search { get; init; }
+
+    /// <summary>
+    /// Filter by status
+    /// </summary>
+    public string? Status { get; init; }
 }
