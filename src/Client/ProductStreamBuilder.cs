@@ -256,7 +256,7 @@ public sealed class ProductStreamBuilder
             // rest, and the product counts as an error.
             foreach (var processor in _processors)
             {
-                await processor(product).ConfigureAwait(false);
+                await processor(product).WaitAsync(cts.Token).ConfigureAwait(false);
             }
 
             // A product is recorded as a success only after every processor has completed.
