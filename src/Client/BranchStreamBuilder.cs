@@ -180,7 +180,7 @@ public sealed class BranchStreamBuilder
 
             foreach (var processor in _processors)
             {
-                await processor(branch).ConfigureAwait(false);
+                await processor(branch).WaitAsync(cts.Token).ConfigureAwait(false);
             }
 
             result.RecordSuccess(branch);
