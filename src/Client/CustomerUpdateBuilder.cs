@@ -88,8 +88,8 @@ public sealed class CustomerUpdateBuilder : BuilderBase<CustomerUpdateBuilder, C
         var normalized = Regex.Replace(phone, @"[^\d+]", "");
         if (normalized.Contains('+'))
         {
-            // Every plus becomes "00" and one plus is prefixed, so "+1234" becomes "+001234".
-            normalized = "+" + normalized.Replace("+", "00");
+            // As on create, every plus is dropped and one plus is prefixed, so "+1234" stays "+1234".
+            normalized = "+" + normalized.Replace("+", "");
         }
         _phone = normalized;
         _modifiedFields.Add("Phone");

@@ -5,7 +5,7 @@ using System.Text.Json;
 /// <summary>
 /// Response for listing customer groups
 /// </summary>
-public abstract class CustomerGroupListResponse
+public sealed class CustomerGroupListResponse
 {
     /// <summary>
     /// Array of customer groups
