@@ -98,6 +98,7 @@ public static class Orders
 
         app.MapGet("/api/v1/orders", (HttpRequest request) =>
         {
+            ApiKeyQuery(request);
             var (page, limit) = Api.Paging(request, 50);
             lock (store.Gate)
             {
@@ -673,11 +674,21 @@ public static class Orders
         return order;
     }
 
+    /// <summary>Reads the API-key order service's per_page, date_from, date_to, sort_by and sort_order as the names above.</summary>
+    private static void ApiKeyQuery(HttpRequest request)
+    {
+        var q = request.Query.ToDictionary(p => p.Key, p => p.Value);
+        foreach (var (name, same) in new[] { ("per_page", "limit"), ("date_from", "from"), ("date_to", "to") })
+            if (q.Remove(name, out var value)) q[same] = value;
+        if (q.Remove("sort_by", out var by)) q["sort"] = (q.Remove("sort_order", out var order) && order == "desc" ? "-" : "") + by;
+        request.Query = new QueryCollection(q);
+    }
+
     private static (List<JsonObject>? Rows, IResult? Error) Filter(List<JsonObject> all, HttpRequest request)
     {
         var q = request.Query;
         IEnumerable<JsonObject> rows = all;
-        foreach (var (param, field) in new[] { ("status", "order_status"), ("payment_status", "payment_status"), ("fulfillment_status", "fulfillment_status"), ("source", "source"), ("currency", "currency") })
+        foreach (var (param, field) in new[] { ("status", "order_status"), ("payment_status", "payment_status"), ("fulfillment_status", "fulfillment_status"), ("source", "source"), ("currency", "currency"), ("external_order_id", "source_transaction_id") })
         {
             if (!string.IsNullOrEmpty(q[param])) rows = rows.Where(r => string.Equals(Api.Str(r, field), q[param], StringComparison.OrdinalIgnoreCase));
         }

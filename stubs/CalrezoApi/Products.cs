@@ -25,6 +25,7 @@ public static class Products
                 var skus = store.Table("skus");
                 var found = rows.Where(p =>
                     Matches(p, "is_enabled", q["enabled"]) &&
+                    (string.IsNullOrEmpty(q["status"]) || p["is_enabled"]!.GetValue<bool>() == (q["status"] == "active")) &&
                     Matches(p, "is_fast_moving", q["is_fast_moving"]) &&
                     Matches(p, "is_refrigerated", q["is_refrigerated"]) &&
                     Matches(p, "is_quick_commerce", q["is_quick_commerce"]) &&

@@ -19,12 +19,16 @@ public static class Skus
 
         app.MapGet("/api/v1/skus", (HttpRequest request) =>
         {
-            var (page, limit) = Api.Paging(request, 50);
+            var (page, limit) = Api.Paging(request, 50, request.Query.ContainsKey("per_page") ? "per_page" : "limit");
             var q = request.Query;
             lock (store.Gate)
             {
                 var found = rows.Where(s =>
                     (string.IsNullOrEmpty(q["branch_iv_id"]) || Api.Str(s, "branch_iv_id") == q["branch_iv_id"]) &&
+                    (string.IsNullOrEmpty(q["branch"]) || Api.Str(s, "branch_iv_id") == q["branch"]) &&
+                    (string.IsNullOrEmpty(q["search"]) || new[] { "iv_id", "barcode", "product_iv_id" }
+                        .Any(f => Api.Str(s, f)?.Contains(q["search"]!, StringComparison.OrdinalIgnoreCase) == true)) &&
+                    (string.IsNullOrEmpty(q["status"]) || Available(s) == (q["status"] == "available")) &&
                     (string.IsNullOrEmpty(q["product_iv_id"]) || Api.Str(s, "product_iv_id") == q["product_iv_id"]) &&
                     (string.IsNullOrEmpty(q["available"]) || Available(s) == bool.Parse(q["available"]!)) &&
                     (string.IsNullOrEmpty(q["low_stock"]) || LowStock(s) == bool.Parse(q["low_stock"]!))).ToList();
@@ -151,8 +155,18 @@ public static class Skus
             }
         });
 
-        // Availability follows the quantity unless it is sent.
-        app.MapPatch("/api/v1/skus/iv/{ivId}/stock", async (string ivId, string? branch_iv_id, HttpRequest request) =>
+        // The API-key SKU service reads a SKU bare, by iv_id (in its branch) or id.
+        app.MapGet("/api/v1/skus/{id}", (string id, string? branch) =>
+        {
+            lock (store.Gate)
+            {
+                var row = Find(rows, id, branch) ?? rows.FirstOrDefault(s => Api.Str(s, "id") == id);
+                return row == null ? Api.NotFound("sku", id) : Api.Json(Api.Copy(row));
+            }
+        });
+
+        // Availability follows the quantity unless it is sent. The API-key SKU service sends it by PUT.
+        var stock = async (string ivId, string? branch_iv_id, HttpRequest request) =>
         {
             var body = await Api.Body(request);
             if (body["qty"] == null && body["available"] == null)
@@ -176,7 +190,9 @@ public static class Skus
                     ? Api.Invalid("qty", error)
                     : Api.Envelope("Stock updated", new JsonObject { ["iv_id"] = ivId, ["updated"] = Api.Copy(change) });
             }
-        });
+        };
+        app.MapPatch("/api/v1/skus/iv/{ivId}/stock", stock);
+        app.MapPut("/api/v1/skus/{ivId}", stock);
 
         app.MapDelete("/api/v1/skus/iv/{ivId}", (string ivId, string? branch_iv_id) =>
         {

@@ -1,0 +1,156 @@
+using System.Net;
+using ObleNia.Client;
+using ObleNia.Infrastructure;
+using ObleNia.Models;
+using ObleNia.Services;
+
+namespace ObleNia.Tests;
+
+public class ApiKeyServiceTests
+{
+    /// <summary>A stand-in, a signed-in client to seed it, and a plain HttpClient with options as an API-key caller has.</summary>
+    private static async Task<(BaseCalrezoClient Api, HttpClient Http, CalrezoOptions Options)> StartAsync(string? branch = null)
+    {
+        var server = await StandInServer.StartAsync();
+        var http = new HttpClient { BaseAddress = new Uri(server.BaseUrl) };
+        return (await server.BaseClientAsync(), http, new CalrezoOptions { ApiKey = "key-1", Branch = branch });
+    }
+
+    private static BranchRequest Branch(string ivId) =>
+        new() { IvId = ivId, NameEn = $"Branch {ivId}", NameAr = $"فرع {ivId}", Location = new Location { Lat = 24.7, Lon = 46.7 } };
+
+    private static SkuRequest Sku(string ivId, string branch, double price, double qty) =>
+        new() { IvId = ivId, BranchIvId = branch, ProductIvId = "P1", Price = price, Qty = qty, Available = qty > 0 };
+
+    [Fact]
+    public async Task Brands_are_listed_with_the_key_and_refused_without_it()
+    {
+        var (api, http, options) = await StartAsync();
+        foreach (var code in new[] { "NOVA", "ACME", "ZED" })
+            await api.Brands.CreateAsync(new BrandRequest { BrandCode = code });
+
+        var page = await new CalrezoBrandService(options, http).GetBrandsAsync(1, 2);
+
+        Assert.Equal(["NOVA", "ACME"], page!.Data.Select(b => b.BrandCode));
+        Assert.Equal((3, true), (page.TotalCount, page.HasNext));
+        var refused = await Assert.ThrowsAsync<CalrezoIntegrationException>(() =>
+            new CalrezoBrandService(new CalrezoOptions(), http).GetBrandsAsync());
+        Assert.Equal(HttpStatusCode.Unauthorized, refused.StatusCode);
+    }
+
+    [Fact]
+    public async Task Categories_are_listed_with_the_key()
+    {
+        var (api, http, options) = await StartAsync();
+        await api.Categories.CreateAsync(new CategoryRequest { Code = "MED", NameEn = "Medicine" });
+        await api.Categories.CreateAsync(new CategoryRequest { Code = "PAIN", NameEn = "Pain relief", Parent = "MED" });
+
+        var page = await new CalrezoCategoryService(options, http).GetCategoriesAsync(2, 1);
+
+        var pain = Assert.Single(page!.Data);
+        Assert.Equal(("PAIN", "MED", 1), (pain.Code, pain.Parent, pain.Depth));
+        Assert.Equal((2, false), (page.TotalCount, page.HasNext));
+    }
+
+    [Fact]
+    public async Task Orders_are_created_read_and_listed()
+    {
+        var (_, http, options) = await StartAsync("B1");
+        var orders = new CalrezoOrderService(options, http);
+        OrderRequest Order(string customer, string external) => new()
+        {
+            CustomerName = customer, SourceTransactionId = external, TotalAmount = 50,
+            Products = [new OrderProduct { Name = "Pen", ProductId = "P1", SkuId = "S1", Price = 25, Quantity = 2 }]
+        };
+
+        var sara = await orders.CreateOrderAsync(Order("Sara", "EXT-1"));
+        await orders.CreateOrderAsync(Order("Omar", "EXT-2"));
+        var read = await orders.GetOrderAsync(sara.Data.Id);
+        var first = await orders.ListOrdersAsync(new OrderListRequest { Limit = 1, Sort = "created" });
+        var external = await orders.ListOrdersAsync(new OrderListRequest { ExternalOrderId = "EXT-2", From = DateTime.UtcNow.ToString("yyyy-MM-dd") });
+
+        Assert.True(sara.Success);
+        Assert.Equal(("Sara", 2, "S1"), (read!.CustomerName, read.Products![0].Quantity, read.Products[0].SkuId));
+        Assert.NotEqual(default, read.Created);
+        Assert.Equal(["Sara"], first.Orders.Select(o => o.CustomerName));
+        Assert.Equal((2, true), (first.Pagination.Total, first.Pagination.HasNext));
+        Assert.Equal(["Omar"], external.Orders.Select(o => o.CustomerName));
+        await Assert.ThrowsAsync<InvalidOperationException>(() => orders.GetOrderAsync("no-such-order"));
+    }
+
+    [Fact]
+    public async Task Products_are_created_read_and_listed()
+    {
+        var (_, http, options) = await StartAsync("B1");
+        var products = new CalrezoProductService(options, http);
+
+        var pen = await products.CreateProduct(new ProductRequest { IvId = "P1", NameEn = "Insulin pen", IsEnabled = true });
+        await products.CreateProduct(new ProductRequest { IvId = "P2", NameEn = "Insulin needle" });
+        await products.CreateProduct(new ProductRequest { IvId = "P3", NameEn = "Plaster", IsEnabled = true });
+        var read = await products.GetProductAsync("P1");
+        var active = await products.ListProductsAsync(new ProductListRequest { Search = "insulin", Status = "active" });
+
+        Assert.Equal((true, "P1"), (pen.Success, pen.Data.IvId));
+        Assert.Equal(("Insulin pen", pen.Data.Id), (read!.NameEn, read.Id));
+        Assert.Equal(["P1"], active.Data.Select(p => p.IvId));
+        var duplicate = await Assert.ThrowsAsync<CalrezoIntegrationException>(() =>
+            products.CreateProduct(new ProductRequest { IvId = "P1" }));
+        Assert.Equal(HttpStatusCode.Conflict, duplicate.StatusCode);
+    }
+
+    [Fact]
+    public async Task Branches_are_created_read_and_listed()
+    {
+        var (_, http, options) = await StartAsync("olaya");
+        var branches = new CalrezoBranchService(options, http);
+
+        var olaya = await branches.CreateBranch(Branch("olaya"));
+        await branches.CreateBranch(Branch("malaz"));
+        await branches.CreateBranch(Branch("hamra"));
+        var read = await branches.GetBranchAsync("malaz");
+        var page = await branches.ListBranchesAsync(new BranchListRequest { Limit = 1, Search = "a" });
+
+        Assert.Equal((true, "olaya"), (olaya.Success, olaya.Data.IvId));
+        Assert.Equal(("Branch malaz", 24.7), (read!.NameEn, read.Location.Lat));
+        Assert.Equal(["olaya"], page.Branches.Select(b => b.IvId));
+        Assert.Equal((3, true), (page.Pagination!.Total, page.Pagination.HasNext));
+        var missing = await Assert.ThrowsAsync<CalrezoIntegrationException>(() => branches.GetBranchAsync("nowhere"));
+        Assert.Equal(HttpStatusCode.NotFound, missing.StatusCode);
+    }
+
+    [Fact]
+    public async Task Skus_are_created_read_listed_and_restocked_in_the_configured_branch()
+    {
+        var (_, http, options) = await StartAsync("B1");
+        var skus = new CalrezoSkuService(options, http);
+
+        var created = await skus.CreateSku(Sku("S1", "B1", 10, 20));
+        await skus.CreateSku(Sku("S1", "B2", 12, 3));
+        await skus.CreateSku(Sku("S2", "B1", 7, 0));
+        var read = await skus.GetSkuAsync("S1");
+        var found = await skus.ListSkusAsync(new SkuListRequest { Search = "S1" });
+        var restocked = await skus.UpdateSkuStockAsync("S2", new SkuStockUpdateRequest { IvId = "S2", BranchIvId = "B1", Qty = 5 });
+        var after = await skus.GetSkuAsync("S2");
+
+        Assert.Equal(("S1", 20), (created.Data!.IvId, created.Data.Qty));
+        Assert.Equal(("B1", 10.0), (read!.BranchIvId, read.Price!.Value));
+        Assert.Equal([("S1", "B1")], found.Items.Select(s => (s.IvId!, s.BranchIvId!)));
+        Assert.Equal("S2", restocked.Data.IvId);
+        Assert.Equal((5.0, true), (after!.Qty!.Value, after.Available));
+        await Assert.ThrowsAsync<ArgumentException>(() =>
+            skus.UpdateSkuStockAsync(" ", new SkuStockUpdateRequest { IvId = "S2", BranchIvId = "B1" }));
+    }
+
+    [Fact]
+    public async Task Health_and_ping_answer_with_the_key_and_branch()
+    {
+        var (_, http, options) = await StartAsync("B1");
+        var batch = new CalrezoBatchService(options, http);
+
+        var health = await batch.GetHealthAsync();
+        var ping = await batch.PingAsync();
+
+        Assert.Equal("healthy", health.Status);
+        Assert.Equal("pong", ping.Message);
+    }
+}
