@@ -230,7 +230,7 @@ public sealed class CustomerStreamBuilder
             // rest and the customer is recorded as an error.
             foreach (var processor in _processors)
             {
-                await processor(customer).ConfigureAwait(false);
+                await processor(customer).WaitAsync(cts.Token).ConfigureAwait(false);
             }
 
             // Record methods are called from several items at once, so the result type is relied
