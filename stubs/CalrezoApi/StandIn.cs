@@ -15,7 +15,8 @@ public static class StandIn
 
     public static WebApplication Build(string[] args)
     {
-        var builder = WebApplication.CreateSlimBuilder(args);
+        // No file watchers: a test run starts many stand-ins, and each watcher holds an inotify instance.
+        var builder = WebApplication.CreateSlimBuilder([.. args, "--hostBuilder:reloadConfigOnChange=false"]);
         var urls = builder.Configuration["urls"] ?? "http://127.0.0.1:5080";
         if (urls.Split(';').Any(u => new Uri(u).Host != "127.0.0.1"))
         {
