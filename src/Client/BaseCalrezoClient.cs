@@ -1099,7 +1099,7 @@ public sealed class BaseCalrezoClient : IDisposable, IAsyncDisposable
         catch (Exception ex)
         {
             // Falls back to the raw URI text so metrics and the breaker still get a key.
-            _logger?.LogWarning(ex.Message,"Failed to extract endpoint path from request URI");
+            _logger?.LogWarning("Failed to extract endpoint path from request URI: {Error}", ex.Message);
             return request.RequestUri?.OriginalString ?? "unknown";
         }
     }

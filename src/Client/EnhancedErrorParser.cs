@@ -79,7 +79,7 @@ internal sealed class EnhancedErrorParser : IErrorParser
         {
             // Malformed JSON is not rethrown; the raw body is appended so the caller still gets a
             // usable message.
-            _logger?.LogWarning(ex.Message, "Failed to parse error response as JSON");
+            _logger?.LogWarning("Failed to parse error response as JSON: {Error}", ex.Message);
             errorInfo.Message += ": " + errorContent;
         }
 

@@ -69,7 +69,8 @@ public static class AuthHealth
                     ["wallet"] = new JsonObject { ["balance"] = 0, ["currency"] = "SAR" },
                     ["token"] = new JsonObject
                     {
-                        ["valid"] = token != null, ["revoked"] = false, ["auth_type"] = "jwt",
+                        ["valid"] = token != null && !store.RevokedTokens.Contains(token),
+                        ["revoked"] = token != null && store.RevokedTokens.Contains(token), ["auth_type"] = "jwt",
                         ["token_generation"] = TokenGeneration(store), ["server_generation"] = TokenGeneration(store),
                         ["invalidate_on_password_change"] = true, ["password_invalidated"] = false
                     },
@@ -112,7 +113,12 @@ public static class AuthHealth
         app.MapPost("/api/v1/auth/resilient/generate", async (HttpRequest request) =>
         {
             var body = await Api.Body(request);
-            var days = body["expiry_days"]?.GetValue<int>() is int d && d > 0 ? d : 365;
+            var days = body["expiry_days"]?.GetValue<int>() is int d && d != 0 ? d : 365;
+            if (days < 0)
+            {
+                return Api.Invalid("expiry_days", "expiry_days must be positive");
+            }
+
             var token = NewToken();
             lock (store.Gate)
             {
