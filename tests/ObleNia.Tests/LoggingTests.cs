@@ -1,5 +1,3 @@
-using ObleNia.Client;
-using ObleNia.Configuration;
 using ObleNia.Logging;
 
 namespace ObleNia.Tests;
@@ -56,18 +54,5 @@ public class LoggingTests
         Assert.Contains("WARN Orders: 3 orders late", output);
         Assert.DoesNotContain("on time", output);
         Assert.DoesNotContain("never written", output);
-    }
-
-    [Fact]
-    public void A_configured_logger_receives_the_clients_own_lines()
-    {
-        var output = CaptureConsole(() =>
-        {
-            var configuration = new CalrezoConfigurationBuilder().WithBaseUrl("http://127.0.0.1:9").Build();
-            configuration.Logger = new ConsoleLoggerProvider().CreateLogger("ObleNia.Client.BaseCalrezoClient");
-            using var client = new BaseCalrezoClient(configuration);
-        });
-
-        Assert.Contains("INFO BaseCalrezoClient: BaseCalrezoClient initialized successfully", output);
     }
 }

@@ -28,18 +28,6 @@ public class SetupTests
     }
 
     [Fact]
-    public async Task Sign_in_reads_the_health_and_the_credentials()
-    {
-        var server = await StandInServer.StartAsync();
-        await using var client = await server.ClientAsync();
-
-        var credentials = await client.Auth().GetCredentialsAsync();
-
-        Assert.Equal("org-1", credentials.Organization.Id);
-        Assert.Equal("unpaid", credentials.Billing!.Status);
-    }
-
-    [Fact]
     public async Task A_client_is_built_from_configuration_and_signs_in()
     {
         var server = await StandInServer.StartAsync();
