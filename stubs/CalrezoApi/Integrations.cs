@@ -26,13 +26,16 @@ public static class Integrations
 
         app.MapGet("/api/v1/integrations", (HttpRequest request) =>
         {
-            var (page, limit) = Api.Paging(request);
+            // The API-key discovery asks for per_page and for the integrations enabled for the store.
+            var (page, limit) = Api.Paging(request, 20, request.Query.ContainsKey("per_page") ? "per_page" : "limit");
+            var enabledOnly = request.Query["enabled_for_store"] == "true";
             lock (store.Gate)
             {
+                var found = integrations.Where(r => !enabledOnly || r["enabled"]!.GetValue<bool>()).ToList();
                 return Api.Json(new JsonObject
                 {
-                    ["integrations"] = Api.PageOf(integrations, page, limit),
-                    ["pagination"] = new JsonObject { ["total"] = integrations.Count, ["page"] = page, ["limit"] = limit }
+                    ["integrations"] = Api.PageOf(found, page, limit),
+                    ["pagination"] = new JsonObject { ["total"] = found.Count, ["page"] = page, ["limit"] = limit }
                 });
             }
         });
@@ -45,7 +48,7 @@ public static class Integrations
                 var row = integrations.FirstOrDefault(r => Api.Str(r, "slug") == slug);
                 return row == null
                     ? Api.NotFound("integration", slug)
-                    : Api.Json(new JsonObject { ["slug"] = slug, ["config"] = row["config"]!.DeepClone() });
+                    : Api.Json(new JsonObject { ["slug"] = slug, ["config"] = row["config"]!.DeepClone(), ["items"] = Items(row) });
             }
         });
 
@@ -83,6 +86,13 @@ public static class Integrations
             }
         });
     }
+
+    /// <summary>The config as the API-key discovery reads it: one item per setting, its name as code and its value as text.</summary>
+    private static JsonArray Items(JsonObject row) =>
+        new(((JsonObject)row["config"]!).Select(p => (JsonNode)new JsonObject
+        {
+            ["id"] = p.Key, ["generic_code"] = p.Key, ["name_en"] = p.Value?.ToString() ?? ""
+        }).ToArray());
 
     /// <summary>Runs one integration: it succeeds when the integration is known and enabled. The run is recorded.</summary>
     private static JsonObject Run(List<JsonObject> integrations, List<JsonObject> runs, string slug, bool fullSync)

@@ -13,8 +13,10 @@ public class ApiKeyServiceTests
     {
         var server = await StandInServer.StartAsync();
         var http = new HttpClient { BaseAddress = new Uri(server.BaseUrl) };
-        return (await server.BaseClientAsync(), http, new CalrezoOptions { ApiKey = "key-1", Branch = branch });
+        return (await server.BaseClientAsync(), http, new CalrezoOptions { ApiKey = "key-1", Branch = branch, OrganizationId = "org-1" });
     }
+
+    private sealed record Catalog(IReadOnlyList<IntegrationCatalogField> Fields) : IIntegrationCatalog;
 
     private static BranchRequest Branch(string ivId) =>
         new() { IvId = ivId, NameEn = $"Branch {ivId}", NameAr = $"فرع {ivId}", Location = new Location { Lat = 24.7, Lon = 46.7 } };
@@ -139,6 +141,57 @@ public class ApiKeyServiceTests
         Assert.Equal((5.0, true), (after!.Qty!.Value, after.Available));
         await Assert.ThrowsAsync<ArgumentException>(() =>
             skus.UpdateSkuStockAsync(" ", new SkuStockUpdateRequest { IvId = "S2", BranchIvId = "B1" }));
+    }
+
+    [Fact]
+    public async Task A_batch_runs_the_named_integrations_of_the_configured_organisation()
+    {
+        var (_, http, options) = await StartAsync("B1");
+
+        var result = await new CalrezoBatchService(options, http).ExecuteBatchAsync(new BatchExecuteRequest { Slugs = ["salla", "amazon"] });
+
+        Assert.Equal((2, 1, 1), (result.TotalRequests, result.Successful, result.Failed));
+        Assert.Equal([("salla", true), ("amazon", false)], result.Results!.Select(r => (r.Slug, r.Success)));
+        var otherOrg = new CalrezoBatchService(new CalrezoOptions { ApiKey = "key-1", OrganizationId = "org-2" }, http);
+        var refused = await Assert.ThrowsAsync<CalrezoIntegrationException>(() =>
+            otherOrg.ExecuteBatchAsync(new BatchExecuteRequest { Slugs = ["salla"] }));
+        Assert.Equal(HttpStatusCode.NotFound, refused.StatusCode);
+    }
+
+    [Fact]
+    public async Task Queued_jobs_are_read_and_counted_with_the_key()
+    {
+        var (api, http, options) = await StartAsync("B1");
+        var queued = await api.Queue.EnqueueAsync("/api/v1/integrations/org-1/execute-batch", new BatchExecuteRequest { Slugs = ["zid"] });
+        await api.Queue.EnqueueAsync("/api/v1/integrations/org-2/execute-batch", new BatchExecuteRequest { Slugs = ["zid"] });
+        var batch = new CalrezoBatchService(options, http);
+
+        var job = await batch.GetJobStatusAsync(queued.JobId);
+        var metrics = await batch.GetMetricsAsync();
+
+        Assert.Equal(("completed", "/api/v1/integrations/org-1/execute-batch"), (job.Status, job.Type));
+        Assert.Equal("1", job.Result!["successful"].ToString());
+        Assert.Equal((2L, 1L, 1L), (metrics.Enqueued, metrics.Processed, metrics.Failed));
+        await Assert.ThrowsAsync<ArgumentException>(() => batch.GetJobStatusAsync(" "));
+    }
+
+    [Fact]
+    public async Task Discovery_hands_each_catalog_field_its_enabled_integration_and_skips_what_has_no_config()
+    {
+        var (_, http, options) = await StartAsync("B1");
+        http.DefaultRequestHeaders.Add("X-API-Key", options.ApiKey);
+        var catalog = new Catalog([new("salla"), new("noon"), new("amazon")]);
+
+        var found = await new CalrezoIntegrationConfigurationService(options, catalog, http).DiscoverAsync();
+        var otherOrg = await new CalrezoIntegrationConfigurationService(new CalrezoOptions { OrganizationId = "org-2" }, catalog, http).DiscoverAsync();
+
+        Assert.Equal(["salla", "noon", "amazon"], found.Fields.Select(f => f.Slug));
+        Assert.Equal("60", found.Fields[0].Integration!.Config.Single(c => c.GenericCode == "sync_interval_minutes").NameEn);
+        Assert.Equal("true", found.Fields[1].Integration!.Config.Single(c => c.GenericCode == "enabled").NameEn);
+        Assert.Null(found.Fields[2].Integration);
+        Assert.Empty(found.Skipped);
+        Assert.Equal(["salla", "zid", "noon"], otherOrg.Skipped.Select(s => s.Slug));
+        Assert.Empty(otherOrg.Fields[0].Integration!.Config);
     }
 
     [Fact]
