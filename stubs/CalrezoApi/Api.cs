@@ -75,14 +75,19 @@ public static class Api
         return token.Split('.').Length == 3 && token.Split('.').All(p => p.Length > 0) ? token : null;
     }
 
-    /// <summary>An error body as the library parses it.</summary>
+    /// <summary>
+    /// An error body as the library parses it: error/code for the bearer client, and
+    /// message/error_code for the API-key services.
+    /// </summary>
     public static IResult Error(int status, string code, string message,
-        string? resourceType = null, string? resourceId = null, JsonArray? details = null)
+        string? resourceType = null, string? resourceId = null, JsonObject? details = null)
     {
         var body = new JsonObject
         {
             ["error"] = message,
+            ["message"] = message,
             ["code"] = code,
+            ["error_code"] = code,
             ["request_id"] = NewId(12)
         };
         if (resourceType != null) body["resource_type"] = resourceType;
@@ -99,8 +104,7 @@ public static class Api
 
     /// <summary>A 400 naming the field that is wrong.</summary>
     public static IResult Invalid(string field, string message) =>
-        Error(400, "VALIDATION_ERROR", message,
-            details: [new JsonObject { ["field"] = field, ["message"] = message, ["code"] = "invalid" }]);
+        Error(400, "VALIDATION_ERROR", message, details: new JsonObject { [field] = message });
 
     /// <summary>The JSON object sent as the body; an empty object when there is none.</summary>
     public static async Task<JsonObject> Body(HttpRequest request)

@@ -97,7 +97,8 @@ public class ApiKeyServiceTests
         Assert.Equal(["P1"], active.Data.Select(p => p.IvId));
         var duplicate = await Assert.ThrowsAsync<CalrezoIntegrationException>(() =>
             products.CreateProduct(new ProductRequest { IvId = "P1" }));
-        Assert.Equal(HttpStatusCode.Conflict, duplicate.StatusCode);
+        Assert.Equal((HttpStatusCode.Conflict, "CONFLICT"), (duplicate.StatusCode, duplicate.ErrorCode));
+        Assert.Contains("P1", duplicate.Message);
     }
 
     [Fact]
