@@ -1,12 +1,12 @@
 using System.Diagnostics;
 using System.Net;
-using System.Text;
 using ObleNia.Client;
 using ObleNia.Configuration;
 using ObleNia.Exceptions;
 using ObleNia.Logging;
 using ObleNia.Models;
 using ObleNia.Services;
+using static ObleNia.Tests.AnsweringHandler;
 
 namespace ObleNia.Tests;
 
@@ -211,22 +211,9 @@ public class ErrorHandlingTests
         configure?.Invoke(builder);
         var configuration = builder.Build();
         configuration.Logger = logger == null ? null : new CalrezoLogger<BaseCalrezoClient>(logger);
-        var client = new BaseCalrezoClient(configuration, new HttpClient(new Handler(r =>
+        var client = new BaseCalrezoClient(configuration, new HttpClient(new AnsweringHandler(r =>
             r.RequestUri!.AbsolutePath == "/api/v1/health" ? Reply(200, """{"status":"healthy"}""") : answer(r))));
         await client.InitializeAsync(StandInServer.Jwt);
         return client;
-    }
-
-    private static HttpResponseMessage Reply(int status, string body, Action<HttpResponseMessage>? headers = null)
-    {
-        var response = new HttpResponseMessage((HttpStatusCode)status) { Content = new StringContent(body, Encoding.UTF8, "application/json") };
-        headers?.Invoke(response);
-        return response;
-    }
-
-    private sealed class Handler(Func<HttpRequestMessage, HttpResponseMessage> answer) : HttpMessageHandler
-    {
-        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken) =>
-            Task.FromResult(answer(request));
     }
 }

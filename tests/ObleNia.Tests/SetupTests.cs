@@ -1,10 +1,10 @@
 using System.Collections.Concurrent;
 using System.Net;
-using System.Text;
 using ObleNia.Client;
 using ObleNia.Configuration;
 using ObleNia.Exceptions;
 using ObleNia.Logging;
+using static ObleNia.Tests.AnsweringHandler;
 
 namespace ObleNia.Tests;
 
@@ -81,7 +81,7 @@ public class SetupTests
         {
             using var client = new BaseCalrezoClient(
                 new CalrezoConfiguration { BaseUrl = "http://127.0.0.1:1" },
-                new HttpClient(new Handler(_ => new HttpResponseMessage(status) { Content = new StringContent(body) })));
+                new HttpClient(new AnsweringHandler(_ => new HttpResponseMessage(status) { Content = new StringContent(body) })));
 
             var ex = await Assert.ThrowsAsync<CalrezoInitializationException>(() => client.InitializeAsync(StandInServer.Jwt));
 
@@ -120,9 +120,9 @@ public class SetupTests
         var attempts = 0;
         var typed = new BaseCalrezoClient(
             new CalrezoConfiguration { BaseUrl = "http://127.0.0.1:1" },
-            new HttpClient(new Handler(r => r.RequestUri!.AbsolutePath == "/api/v1/health"
-                ? Json(HttpStatusCode.OK, """{"status":"healthy"}""")
-                : Json(++attempts == 3 ? HttpStatusCode.OK : HttpStatusCode.ServiceUnavailable, """{"requests":1}"""))));
+            new HttpClient(new AnsweringHandler(r => r.RequestUri!.AbsolutePath == "/api/v1/health"
+                ? Reply(200, """{"status":"healthy"}""")
+                : Reply(++attempts == 3 ? 200 : 503, """{"requests":1}"""))));
         await using var client = await CalrezoClient.From(typed).WithAuthenticationAsync(StandInServer.Jwt);
 
         client.WithErrorHandling(h => h.WithRetryPolicy(0, TimeSpan.Zero));
@@ -189,15 +189,6 @@ public class SetupTests
 
         Assert.Contains("Information: Client initialization completed successfully", logs.Lines);
         Assert.Contains(logs.Lines, l => l.StartsWith("Debug: Request to /api/v1/auth/credentials completed in"));
-    }
-
-    internal static HttpResponseMessage Json(HttpStatusCode status, string body) =>
-        new(status) { Content = new StringContent(body, Encoding.UTF8, "application/json") };
-
-    private sealed class Handler(Func<HttpRequestMessage, HttpResponseMessage> answer) : HttpMessageHandler
-    {
-        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken) =>
-            Task.FromResult(answer(request));
     }
 }
 
