@@ -145,13 +145,21 @@ public static class Api
         }
     }
 
-    /// <summary>Reads page and limit from the query (defaults 1 and the given limit).</summary>
-    public static (int Page, int Limit) Paging(HttpRequest request, int defaultLimit = 20, string limitName = "limit")
+    /// <summary>
+    /// Reads page and limit from the query (defaults 1 and the given limit); per_page, as the
+    /// API-key services send it, stands for limit.
+    /// </summary>
+    public static (int Page, int Limit) Paging(HttpRequest request, int defaultLimit = 20)
     {
         var page = int.TryParse(request.Query["page"], out var p) && p > 0 ? p : 1;
+        var limitName = request.Query.ContainsKey("per_page") ? "per_page" : "limit";
         var limit = int.TryParse(request.Query[limitName], out var l) && l > 0 ? l : defaultLimit;
         return (page, limit);
     }
+
+    /// <summary>A CSV field, quoted when it holds a comma, a quote or a line break.</summary>
+    public static string Csv(string? value) =>
+        value != null && value.IndexOfAny([',', '"', '\n']) >= 0 ? $"\"{value.Replace("\"", "\"\"")}\"" : value ?? "";
 
     /// <summary>The rows of one page, copied.</summary>
     public static JsonArray PageOf(IEnumerable<JsonObject> rows, int page, int limit) =>

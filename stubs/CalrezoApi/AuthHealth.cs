@@ -84,12 +84,13 @@ public static class AuthHealth
             lock (store.Gate)
             {
                 var tokens = store.Table("resilient_tokens");
+                var revoked = tokens.Any(t => t["revoked"]!.GetValue<bool>());
                 return Api.Json(new JsonObject
                 {
                     ["auth_type"] = "jwt",
                     ["has_resilient_token"] = tokens.Any(t => t["revoked"]!.GetValue<bool>() == false),
-                    ["recent_invalidation"] = tokens.Any(t => t["revoked"]!.GetValue<bool>()),
-                    ["invalidation_reason"] = tokens.Any(t => t["revoked"]!.GetValue<bool>()) ? "revoked" : null
+                    ["recent_invalidation"] = revoked,
+                    ["invalidation_reason"] = revoked ? "revoked" : null
                 });
             }
         });

@@ -15,7 +15,7 @@ public static class Branches
 
         app.MapGet("/api/v1/branches", (HttpRequest request) =>
         {
-            var (page, limit) = Api.Paging(request, 20, request.Query.ContainsKey("per_page") ? "per_page" : "limit");
+            var (page, limit) = Api.Paging(request);
             var q = request.Query;
             lock (store.Gate)
             {

@@ -27,7 +27,7 @@ public static class Integrations
         app.MapGet("/api/v1/integrations", (HttpRequest request) =>
         {
             // The API-key discovery asks for per_page and for the integrations enabled for the store.
-            var (page, limit) = Api.Paging(request, 20, request.Query.ContainsKey("per_page") ? "per_page" : "limit");
+            var (page, limit) = Api.Paging(request);
             var enabledOnly = request.Query["enabled_for_store"] == "true";
             lock (store.Gate)
             {

@@ -336,7 +336,7 @@ public static class Orders
                 foreach (var r in store.Table("orders").Where(r => Date(r, "created") >= since))
                 {
                     csv.Append(string.Join(',', new[] { "id", "order_number", "created", "order_status", "payment_status", "customer_name", "total_amount", "currency" }
-                        .Select(f => Csv(Api.Str(r, f))))).Append('\n');
+                        .Select(f => Api.Csv(Api.Str(r, f))))).Append('\n');
                 }
 
                 return Results.Text(csv.ToString(), "text/csv");
@@ -352,8 +352,8 @@ public static class Orders
                 {
                     foreach (var p in (r["products"] as JsonArray ?? []).OfType<JsonObject>())
                     {
-                        csv.Append(string.Join(',', Csv(Api.Str(r, "id")), Csv(Api.Str(r, "order_number")), Csv(Api.Str(p, "sku_id")),
-                            Csv(Api.Str(p, "product_id")), Csv(Api.Str(p, "name")), Num(p, "quantity").ToString(CultureInfo.InvariantCulture),
+                        csv.Append(string.Join(',', Api.Csv(Api.Str(r, "id")), Api.Csv(Api.Str(r, "order_number")), Api.Csv(Api.Str(p, "sku_id")),
+                            Api.Csv(Api.Str(p, "product_id")), Api.Csv(Api.Str(p, "name")), Num(p, "quantity").ToString(CultureInfo.InvariantCulture),
                             Num(p, "price").ToString(CultureInfo.InvariantCulture),
                             (Num(p, "quantity") * Num(p, "price")).ToString(CultureInfo.InvariantCulture))).Append('\n');
                     }
@@ -674,11 +674,11 @@ public static class Orders
         return order;
     }
 
-    /// <summary>Reads the API-key order service's per_page, date_from, date_to, sort_by and sort_order as the names above.</summary>
+    /// <summary>Reads the API-key order service's date_from, date_to, sort_by and sort_order as the names above.</summary>
     private static void ApiKeyQuery(HttpRequest request)
     {
         var q = request.Query.ToDictionary(p => p.Key, p => p.Value);
-        foreach (var (name, same) in new[] { ("per_page", "limit"), ("date_from", "from"), ("date_to", "to") })
+        foreach (var (name, same) in new[] { ("date_from", "from"), ("date_to", "to") })
             if (q.Remove(name, out var value)) q[same] = value;
         if (q.Remove("sort_by", out var by)) q["sort"] = (q.Remove("sort_order", out var order) && order == "desc" ? "-" : "") + by;
         request.Query = new QueryCollection(q);
@@ -803,7 +803,4 @@ public static class Orders
     }
 
     private static JsonArray Strings(IEnumerable<string> values) => new(values.Select(v => (JsonNode?)v).ToArray());
-
-    private static string Csv(string? value) =>
-        value != null && value.IndexOfAny([',', '"', '\n']) >= 0 ? $"\"{value.Replace("\"", "\"\"")}\"" : value ?? "";
 }

@@ -99,7 +99,7 @@ public static class Products
             {
                 foreach (var row in rows)
                 {
-                    csv.Append(string.Join(',', columns.Select(c => Csv(Api.Str(row, c))))).Append('\n');
+                    csv.Append(string.Join(',', columns.Select(c => Api.Csv(Api.Str(row, c))))).Append('\n');
                 }
             }
 
@@ -280,7 +280,4 @@ public static class Products
 
     private static bool Matches(JsonObject row, string flag, string? wanted) =>
         string.IsNullOrEmpty(wanted) || row[flag]!.GetValue<bool>() == bool.Parse(wanted);
-
-    private static string Csv(string? value) =>
-        value == null ? "" : value.Contains(',') || value.Contains('"') ? $"\"{value.Replace("\"", "\"\"")}\"" : value;
 }

@@ -19,7 +19,7 @@ public static class Skus
 
         app.MapGet("/api/v1/skus", (HttpRequest request) =>
         {
-            var (page, limit) = Api.Paging(request, 50, request.Query.ContainsKey("per_page") ? "per_page" : "limit");
+            var (page, limit) = Api.Paging(request, 50);
             var q = request.Query;
             lock (store.Gate)
             {
