@@ -112,13 +112,19 @@ public sealed class BaseCalrezoClient : IDisposable, IAsyncDisposable
         }
 
         // Re-checking _initialized under the lock makes concurrent callers initialize once. Later
-        // callers return without error and their token is ignored.
+        // callers with a well-formed token replace the token without initializing again.
         await _initializationLock.WaitAsync(cancellationToken);
         try
         {
             if (_initialized)
             {
-                _logger?.LogWarning("Client already initialized, skipping re-initialization");
+                if (!IsValidJwtFormat(jwtToken))
+                {
+                    throw new CalrezoInitializationException("Invalid JWT token format");
+                }
+
+                _authorizationToken = jwtToken;
+                _logger?.LogInformation("Client already initialized, token replaced");
                 return;
             }
 

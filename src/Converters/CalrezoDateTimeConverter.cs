@@ -47,7 +47,7 @@ public sealed class CalrezoDateTimeConverter : JsonConverter<DateTime>
         return DateTime.Parse(
             dateString,
             InvariantCulture,
-            DateTimeStyles.AdjustToUniversal);
+            DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal);
     }
 
     public override void Write(

@@ -81,9 +81,9 @@ public sealed class CalrezoValidationException : CalrezoApiException
         get => _validationErrors.AsReadOnly();
         init
         {
-            // Setting this through an initializer replaces the list but leaves the by-field
-            // grouping built by the constructor unchanged.
+            // Setting this through an initializer replaces the list and regroups it by field.
             _validationErrors = value?.ToList() ?? new List<ValidationError>();
+            _errorsByField = _validationErrors.GroupBy(e => e.Field).ToDictionary(g => g.Key, g => g.ToList());
         }
     }
 

@@ -294,8 +294,10 @@ public sealed class BranchRequestBuilder<T> where T : BranchRequestBase, new()
             _validationErrors.AddRange(validationResults);
         }
 
-        // Additional custom validation
-        var customValidationResults = _request.Validate(validationContext).ToList();
+        // Additional custom validation. TryValidateObject already ran it when the attribute checks
+        // passed, so results it reported are not added twice.
+        var customValidationResults = _request.Validate(validationContext)
+            .Where(r => !validationResults.Any(v => v.ErrorMessage == r.ErrorMessage)).ToList();
         if(customValidationResults.Count > 0)
         {
             _validationErrors.AddRange(customValidationResults);

@@ -119,17 +119,22 @@ public class AuthTests
     }
 
     [Fact]
-    public async Task A_refreshed_token_signs_in()
+    public async Task A_refreshed_token_replaces_the_token_of_the_signed_in_client()
     {
         var server = await StandInServer.StartAsync();
-        await using var client = await server.ClientAsync();
+        var bearers = new List<string?>();
+        await using var client = await server.ClientAsync(configure: b => b.WithRequestLogging(r => bearers.Add(r.Headers.Authorization?.Parameter), _ => { }));
 
         var refreshed = await client.GetUnderlyingClient().PublicApi.PostAuthRefreshAsync();
         var token = refreshed.GetProperty("token").GetString()!;
-        await using var next = await server.ClientAsync(token);
+        await client.WithAuthenticationAsync(token);
+        var malformed = await Assert.ThrowsAsync<CalrezoInitializationException>(() => client.WithAuthenticationAsync("not-a-jwt"));
+        var status = await client.Auth().GetStatusAsync();
 
         Assert.NotEqual(StandInServer.Jwt, token);
         Assert.Equal(3600, refreshed.GetProperty("expires_in").GetInt32());
-        Assert.Equal("org-1", (await next.Auth().GetCredentialsAsync()).Organization.Id);
+        Assert.Equal("Invalid JWT token format", malformed.Message);
+        Assert.Equal(token, bearers[^1]);
+        Assert.NotNull(status);
     }
 }

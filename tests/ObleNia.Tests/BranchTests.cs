@@ -55,6 +55,20 @@ public class BranchTests
     }
 
     [Fact]
+    public void The_builder_reports_each_custom_error_once_and_by_field()
+    {
+        var ex = Assert.Throws<CalrezoValidationException>(() => new BranchRequestBuilder<BranchRequest>()
+            .WithIvId("BX-1").WithNameEn("Malqa").WithNameAr("الملقا").WithLocation(24.1, 46.1)
+            .WithWorkingHours(new WorkingHours { Sunday = new DaySchedule { Open = "08:00" } }).Build());
+        var missingName = Assert.Throws<CalrezoValidationException>(() => new BranchRequestBuilder<BranchRequest>()
+            .WithIvId("BX-2").WithNameAr("الملقا").WithLocation(24.1, 46.1).Build());
+
+        Assert.Equal("Sunday", Assert.Single(ex.ValidationErrors).Field);
+        Assert.Single(ex.GetFieldErrors("Sunday"));
+        Assert.True(missingName.HasFieldError("NameEn"));
+    }
+
+    [Fact]
     public async Task Create_a_branch_with_image_files_and_bytes()
     {
         var server = await StandInServer.StartAsync();

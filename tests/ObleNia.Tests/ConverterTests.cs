@@ -35,6 +35,19 @@ public class ConverterTests
     }
 
     [Fact]
+    public void Zone_less_dates_in_other_formats_are_read_as_utc()
+    {
+        foreach (var text in new[] { "2024-03-05T14:07:09", "2024-03-05 14:07:09" })
+        {
+            var read = JsonSerializer.Deserialize<Stamped>($$"""{"At":"{{text}}"}""", Options)!;
+
+            Assert.Equal(DateTimeKind.Utc, read.At.Kind);
+            Assert.Equal(new DateTime(2024, 3, 5, 14, 7, 9, DateTimeKind.Utc), read.At);
+            Assert.StartsWith("""{"At":"2024-03-05 14:07:09.000Z""", JsonSerializer.Serialize(read, Options));
+        }
+    }
+
+    [Fact]
     public void Snake_case_names_split_words_and_acronyms()
     {
         var policy = new SnakeCaseNamingPolicy();
