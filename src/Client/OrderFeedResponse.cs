@@ -48,7 +48,7 @@ internal static class OrderFeedResponse
 					orders = Array.Empty<object>(),
 					has_more = false,
 					limit = 1000,
-					pruned = true
+					pruned = false
 				});
 			value = (T)(object)element;
 			return true;

@@ -194,7 +194,7 @@ public class OrderTests
         Assert.Null(status.Order);
         Assert.Equal((true, second.Cursor, 0), (unchanged.NotModified, unchanged.Cursor, unchanged.Changes.Count));
         Assert.Equal(3, since.Changes.Count);
-        Assert.Equal((second.Cursor, true), (raw.GetProperty("cursor").GetString(), raw.GetProperty("pruned").GetBoolean()));
+        Assert.Equal((second.Cursor, false), (raw.GetProperty("cursor").GetString(), raw.GetProperty("pruned").GetBoolean()));
         await Assert.ThrowsAsync<CalrezoValidationException>(() => client.Orders().GetChangesAsync(new OrderChangesRequest { Cursor = "not-a-cursor" }));
     }
 
