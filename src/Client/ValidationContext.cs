@@ -29,10 +29,12 @@ internal sealed class ValidationContext
     /// </summary>
     public void ThrowIfInvalid()
     {
-        // ToDictionary throws ArgumentException on a repeated key, so each field name must be
-        // validated with a failing result at most once.
+        // Errors are grouped by field name so a field that fails several rules reports all of
+        // its messages under one key.
         if (_errors.Count > 0)
-            throw new CalrezoValidationException("Validation failed", _errors.ToDictionary(e => e.FieldName, e => (object)e.Message));
+            throw new CalrezoValidationException("Validation failed", _errors
+                .GroupBy(e => e.FieldName)
+                .ToDictionary(g => g.Key, g => (object)string.Join("; ", g.Select(e => e.Message))));
     }
 
     /// <summary>

@@ -47,6 +47,9 @@ public class BranchTests
             client.Branches().Create().WithId("noname").AtLocation(1, 1).ExecuteAsync());
         await Assert.ThrowsAsync<CalrezoValidationException>(() =>
             client.Branches().Create().WithId("nowhere").WithName("Nowhere", "لا").ExecuteAsync());
+        var twice = await Assert.ThrowsAsync<CalrezoOperationException>(() =>
+            client.Branches().Create().WithId("twice").WithName("Twice", "مرتين").AtLocation(1, 1).WithEmail("a").WithEmail("b").ExecuteAsync());
+        Assert.Equal("Invalid email format; Invalid email format", Assert.IsType<CalrezoValidationException>(twice.InnerException).ToDictionary()["email"]);
         await Assert.ThrowsAsync<CalrezoValidationException>(() =>
             client.GetUnderlyingClient().Branches.CreateWithImagesAsync(new BranchMultipartRequest { IvId = "x", NameEn = "X", NameAr = "س", Location = null! }));
         await Assert.ThrowsAsync<CalrezoValidationException>(() => client.GetUnderlyingClient().Branches.CreateWithImagesAsync(new BranchMultipartRequest
