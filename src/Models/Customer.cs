@@ -51,7 +51,7 @@ public sealed record Customer
     [MaxLength(254, ErrorMessage = "Email cannot exceed 254 characters")]
     public string Email
     {
-        get => _email;
+        get => string.IsNullOrEmpty(_email) ? null! : _email;
         init => _email = value?.Trim().ToLowerInvariant() ?? string.Empty;
     }
 
@@ -64,7 +64,7 @@ public sealed record Customer
     [MaxLength(50, ErrorMessage = "Phone number cannot exceed 50 characters")]
     public string Phone
     {
-        get => _phone;
+        get => string.IsNullOrEmpty(_phone) ? null! : _phone;
         // Input is normalized on init, so the Phone and MaxLength checks see the stripped form.
         init => _phone = NormalizePhoneNumber(value);
     }

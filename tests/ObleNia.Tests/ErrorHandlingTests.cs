@@ -191,6 +191,7 @@ public class ErrorHandlingTests
         var address = new AddressRequest { Label = "", AddressLine1 = "1 Main St", City = "", State = "Riyadh", Country = "sa" };
         var hours = new WorkingHours { Monday = new DaySchedule { Open = "09:00" }, Tuesday = new DaySchedule { Closed = true } };
         var search = new CustomerSearchRequest { Status = ["active", "closed"] };
+        var noContact = new Customer { Id = "abcdefghij", FirstName = "Ana", LastName = "Haddad", OrganizationId = "org1" };
 
         Assert.Equal("deleting P1 is not allowed", ex.Message);
         Assert.Equal(0, sent);
@@ -199,10 +200,13 @@ public class ErrorHandlingTests
         Assert.Equal(["Monday"], hours.Validate().SelectMany(r => r.MemberNames));
         Assert.False(search.IsValid(out var searchErrors));
         Assert.StartsWith("Invalid status values: closed.", Assert.Single(searchErrors));
+        Assert.True(noContact.TryValidate(out _));
+        Assert.False((noContact with { Email = "ana" }).TryValidate(out var customerErrors));
+        Assert.Equal("Invalid email format", Assert.Single(customerErrors).ErrorMessage);
     }
 
     /// <summary>A signed-in client whose every request is answered by <paramref name="answer"/> (health excepted).</summary>
-    private static async Task<BaseCalrezoClient> ClientOverAsync(
+    internal static async Task<BaseCalrezoClient> ClientOverAsync(
         Func<HttpRequestMessage, HttpResponseMessage> answer,
         Action<CalrezoConfigurationBuilder>? configure = null,
         ICalrezoLoggerProvider? logger = null)
