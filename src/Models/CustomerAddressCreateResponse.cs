@@ -29,7 +29,7 @@ internal sealed class CustomerAddressCreateResponse
 /// <summary>
 /// Data object from customer address creation response
 /// </summary>
-internal abstract class CustomerAddressCreateData
+internal class CustomerAddressCreateData
 {
     /// <summary>
     /// Unique identifier of the created address
