@@ -29,7 +29,7 @@ internal sealed class CustomerAddressUpdateResponse
 /// <summary>
 /// Data object from customer address update response
 /// </summary>
-internal abstract class CustomerAddressUpdateData
+internal class CustomerAddressUpdateData
 {
     /// <summary>
     /// Unique identifier of the updated address
