@@ -29,7 +29,7 @@ internal sealed class CustomerCreateResponse
 /// <summary>
 /// Data object from customer creation response
 /// </summary>
-internal abstract class CustomerCreateData
+internal sealed class CustomerCreateData
 {
     /// <summary>
     /// Unique identifier of the created customer
