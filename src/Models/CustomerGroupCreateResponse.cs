@@ -29,7 +29,7 @@ internal sealed class CustomerGroupCreateResponse
 /// <summary>
 /// Data object from customer group creation response
 /// </summary>
-internal abstract class CustomerGroupCreateData
+internal class CustomerGroupCreateData
 {
     /// <summary>
     /// Unique identifier of the created group
