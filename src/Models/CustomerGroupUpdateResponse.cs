@@ -29,7 +29,7 @@ internal sealed class CustomerGroupUpdateResponse
 /// <summary>
 /// Data object from customer group update response
 /// </summary>
-internal abstract class CustomerGroupUpdateData
+internal class CustomerGroupUpdateData
 {
     /// <summary>
     /// Unique identifier of the group
