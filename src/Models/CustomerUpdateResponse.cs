@@ -29,7 +29,7 @@ internal sealed class CustomerUpdateResponse
 /// <summary>
 /// Data object from customer update response
 /// </summary>
-internal abstract class CustomerUpdateData
+internal class CustomerUpdateData
 {
     /// <summary>
     /// Unique identifier of the customer
