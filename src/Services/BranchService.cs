@@ -433,7 +433,7 @@ internal sealed class BranchService : IBranchService
 
             RecordSuccess();
             _logger?.LogInformation("Successfully created branch {BranchId} in {ElapsedMs}ms. Images: {ImageCount}, Size: {TotalSizeKB}KB",
-                result.Data.IvId, stopwatch.ElapsedMilliseconds, CountImages(request), CalculateTotalSize(request) / 1024);
+                ResolveCreatedIvId(result, request.IvId), stopwatch.ElapsedMilliseconds, CountImages(request), CalculateTotalSize(request) / 1024);
         }
         finally
         {
