@@ -189,9 +189,9 @@ internal sealed class CustomerService : ICustomerService
             catch (Exception ex) when (totalProcessed > 0 && IsTransientError(ex))
             {
                 // If we've already processed some customers and hit a transient error,
-                // log and stop rather than losing all progress
+                // log it and let the error reach the caller so a partial list is not taken as complete
                 _logger?.LogWarning("Transient error on page {Page}, stopping enumeration: {Error}", currentPage, ex.Message);
-                yield break;
+                throw;
             }
 
             foreach (var customer in response.Data)
@@ -219,8 +219,8 @@ internal sealed class CustomerService : ICustomerService
             }
         }
 
-        // This tag is set only when the loop ends through the last-page break. Cancellation, an
-        // exception or the transient-error yield break all leave it unset.
+        // This tag is set only when the loop ends through the last-page break. Cancellation or an
+        // exception leaves it unset.
         activity?.SetTag("customers.total_processed", totalProcessed);
     }
 

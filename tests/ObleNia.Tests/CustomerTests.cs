@@ -144,8 +144,21 @@ public class CustomerTests
             vips.Add(customer);
         }
 
+        using var failing = await ErrorHandlingTests.ClientOverAsync(r => r.RequestUri!.Query.Contains("page=1")
+            ? AnsweringHandler.Reply(200, """{"data":[{"id":"abcdefghij","first_name":"Ana","last_name":"Haddad","organization_id":"o1"}],"page":1,"limit":1,"has_next":true}""")
+            : AnsweringHandler.Reply(500, ""));
+        var beforeFailure = new List<Customer>();
+        await Assert.ThrowsAsync<CalrezoServerException>(async () =>
+        {
+            await foreach (var customer in failing.Customers.ListAllAsync(new CustomerListRequest { Limit = 1 }))
+            {
+                beforeFailure.Add(customer);
+            }
+        });
+
         Assert.Equal(5, all.Select(c => c.Id).Distinct().Count());
         Assert.Equal(["Guest0", "Guest2", "Guest4"], vips.Select(c => c.FirstName));
+        Assert.Equal("Ana", Assert.Single(beforeFailure).FirstName);
     }
 
     [Fact]
