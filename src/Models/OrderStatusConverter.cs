@@ -5,7 +5,7 @@ namespace ObleNia.Models;
 
 /// <summary>
 /// Maps the many wire spellings of an order status onto a smaller set of OrderStatus values;
-/// reading and writing are not symmetric.
+/// writing gives one spelling per value, which reads back as the same value.
 /// </summary>
 public sealed class OrderStatusConverter : JsonConverter<OrderStatus>
 {
@@ -42,8 +42,8 @@ public sealed class OrderStatusConverter : JsonConverter<OrderStatus>
         OrderStatus value,
         JsonSerializerOptions options)
     {
-        // Writes the enum name in upper case, e.g. OnHold becomes "ONHOLD", which Read maps to
-        // Open.
-        writer.WriteStringValue(value.ToString().ToUpperInvariant());
+        // Writes the enum name in upper snake case, e.g. OnHold becomes "ON_HOLD", which Read maps
+        // back to OnHold.
+        writer.WriteStringValue(JsonNamingPolicy.SnakeCaseUpper.ConvertName(value.ToString()));
     }
 }

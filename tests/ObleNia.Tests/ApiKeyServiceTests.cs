@@ -193,6 +193,24 @@ public class ApiKeyServiceTests
         Assert.Empty(found.Skipped);
         Assert.Equal(["salla", "zid", "noon"], otherOrg.Skipped.Select(s => s.Slug));
         Assert.Empty(otherOrg.Fields[0].Integration!.Config);
+
+        // One config request timing out marks that integration skipped; discovery goes on.
+        var stalling = new HttpClient(new StallingHandler("/noon/config")) { BaseAddress = http.BaseAddress, Timeout = TimeSpan.FromSeconds(1) };
+        stalling.DefaultRequestHeaders.Add("X-API-Key", options.ApiKey);
+        var timedOut = await new CalrezoIntegrationConfigurationService(options, catalog, stalling).DiscoverAsync();
+        Assert.Equal(["noon"], timedOut.Skipped.Select(s => s.Slug));
+        Assert.NotNull(timedOut.Fields[0].Integration);
+    }
+
+    /// <summary>Never answers a request whose path ends with <paramref name="path"/>; passes the rest on.</summary>
+    private sealed class StallingHandler(string path) : DelegatingHandler(new HttpClientHandler())
+    {
+        protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+        {
+            if (request.RequestUri!.AbsolutePath.EndsWith(path))
+                await Task.Delay(Timeout.Infinite, cancellationToken);
+            return await base.SendAsync(request, cancellationToken);
+        }
     }
 
     [Fact]

@@ -65,6 +65,7 @@ public class ConverterTests
 
         Assert.Equal([OrderStatus.Shipped, OrderStatus.Cancled, OrderStatus.OnHold, OrderStatus.Open],
             JsonSerializer.Deserialize<OrderStatus[]>("""["READY_FOR_SHIPPING","canceled","on_hold","unknown"]""", options));
-        Assert.Equal("\"ONHOLD\"", JsonSerializer.Serialize(OrderStatus.OnHold, options));
+        Assert.Equal("\"ON_HOLD\"", JsonSerializer.Serialize(OrderStatus.OnHold, options));
+        Assert.Equal(OrderStatus.OnHold, JsonSerializer.Deserialize<OrderStatus>(JsonSerializer.Serialize(OrderStatus.OnHold, options), options));
     }
 }
